@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "New Reverse Gravity Effect", menuName = "Effects/Reverse Gravity")]
+public class ReverseGravityEffect : Effect
+{
+    public override Types Type => Types.ReverseGravity;
+}
