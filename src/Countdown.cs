@@ -49,7 +49,7 @@ public class Countdown : MonoBehaviour
 
     public void UpdateTime(int newTime)
     {
-        if (newTime < 0 || newTime > sprites.Length || currentTime == newTime) return;
+        if (newTime < 0 || newTime >= sprites.Length || currentTime == newTime) return;
 
         currentTime = newTime;
         image.sprite = sprites[newTime];

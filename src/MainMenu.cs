@@ -81,12 +81,13 @@ public class MainMenu : SimpleMenu<MainMenu>
         
         Debug.Log("ONLINE PRESSED");
         
-        // Does nothing while offline.
+        // Offline, flashes the connection warning instead.
         if (Game.IsOnline)
         {
             Game.CurrentMode = Game.Modes.Matchmade;
             SceneLoadManager.Instance.LoadScene(SceneLoadManager.SceneName.OnlineSetup, SceneLoadManager.SceneTransition.WhiteNoise);
         }
+        else StartCoroutine(flashConnectionWarning());
     }
 
     private IEnumerator flashConnectionWarning()

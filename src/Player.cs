@@ -22,6 +22,7 @@ public class Player : MonoBehaviour, IOnEventCallback, IPunObservable
 	[SerializeField] private float directionalInputDamping = 0.5f;
 	[SerializeField] private float gravity = -9.8f;
 	[SerializeField] private float jumpVelocity = 5;
+	[SerializeField] private KeybindSetting jumpKey;
 	[SerializeField] private float maxYVelocity = 10;
 	[SerializeField] private float yCutoff = -15;
 	[SerializeField] private float echoRadius = 10;
@@ -277,10 +278,10 @@ public class Player : MonoBehaviour, IOnEventCallback, IPunObservable
 
 	public void Crash(bool playerHasWon = false)
 	{
+		HasCrashed = true;
 		Crashed(photonView.Owner);
 		this.playerHasWon = playerHasWon;
 		FinishGame();
-		HasCrashed = true;
 		Audio.PlaySound(Audio.SoundEffect.Crash);
 		StartCoroutine(Camera.main.GetComponent<CameraFollow>().SwapTarget());
 	}
@@ -310,6 +311,7 @@ public class Player : MonoBehaviour, IOnEventCallback, IPunObservable
 		{
 			bool jump =
 				Input.GetButtonDown("Jump") ||
+				Input.GetKeyDown(jumpKey.getKeyCode()) ||
 				!Game.IsMobile && Input.GetMouseButtonDown(0) ||
 				Game.IsMobile && TouchInput.Jump.WasPressed;
 			if (jump)

@@ -1,0 +1,26 @@
+// Stand-in for Unity's UnityEngine.Vector2 (from the callers).
+using System;
+using System.Globalization;
+
+namespace UnityEngine;
+
+[Serializable]
+public struct Vector2
+{
+	public float x, y;
+	public Vector2(float x, float y) { this.x = x; this.y = y; }
+	public static Vector2 zero => new Vector2(0, 0);
+	public static Vector2 one => new Vector2(1, 1);
+	public float magnitude => (float)Math.Sqrt(x * x + y * y);
+	public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
+	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+	public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+	public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
+	public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+	public static Vector2 operator *(float d, Vector2 a) => a * d;
+	public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+	public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+	public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+}
