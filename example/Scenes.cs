@@ -37,11 +37,11 @@ class Scenes
 		EngineHost.RegisterScene("ReloadGame", () => Go("ReloadGame").AddComponent<ReloadGame>());
 	}
 
-static GameObject Prefab(string path, GameObject go)
-{
-EngineHost.RegisterPrefab(path, go);
-return go;
-}
+	static GameObject Prefab(string path, GameObject go)
+	{
+		EngineHost.RegisterPrefab(path, go);
+		return go;
+	}
 
 	bool Prefabs()
 	{
