@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The shapes that repeat in the scenes and prefabs, as the editor would make them.
 /// </summary>
-static class Build
+public static class Build
 {
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 	public static readonly Color White = new Color(1, 1, 1, 1), Yellow = new Color(1, 1, 0, 1);

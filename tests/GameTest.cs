@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -91,11 +90,4 @@ public abstract class GameTest : IDisposable
 
 	/// <summary>A scene object of the game by name, for what `show` does not print.</summary>
 	protected static GameObject Find(string name) => Objects(EngineHost.Roots).FirstOrDefault(g => g.name == name);
-
-	/// <summary>A private field of one of the game's objects, where `show` does not print it.</summary>
-	protected static object Field(object o, string name) =>
-		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-
-	protected static void SetField(object o, string name, object value) =>
-		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
 }

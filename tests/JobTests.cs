@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -240,15 +239,12 @@ public class JobTests : GameTest
 			var j = new GameObject(typeof(T).Name).AddComponent<T>();
 			var bg = (RectTransform)new GameObject("Background").transform;
 			bg.SetParent(j.transform, false);
-			const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-			typeof(Joystick).GetField("background", Private).SetValue(j, bg);
-			typeof(Joystick).GetField("handle", Private).SetValue(j, new GameObject("Handle").transform);
-			return j;
+			return j.Set("background", bg).Set("handle", new GameObject("Handle").transform);
 		}
 		foreach (var j in new Joystick[] { Stick<DynamicJoystick>(), Stick<FloatingJoystick>() })
 		{
 			Run("wait 0.02");
-			var background = ((RectTransform)Field(j, "background")).gameObject;
+			var background = ((RectTransform)Build.Get(j, "background")).gameObject;
 			Assert.False(background.activeSelf);
 			EngineHost.PointerDown(j.gameObject, new Vector2(200, 10));
 			Assert.True(background.activeSelf);

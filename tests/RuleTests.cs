@@ -53,9 +53,9 @@ public class RuleTests : GameTest
 	// The jump's push on the vertical speed: the screen shows positions only.
 	float Jump()
 	{
-		var v = (float)Field(Player.LocalInstance, "_yVelocity");
+		var v = (float)Build.Get(Player.LocalInstance, "_yVelocity");
 		Run("key Space");
-		return (float)Field(Player.LocalInstance, "_yVelocity") - v;
+		return (float)Build.Get(Player.LocalInstance, "_yVelocity") - v;
 	}
 
 	string Active(int effect, string name)
@@ -133,7 +133,7 @@ public class RuleTests : GameTest
 	public void Matchmaker_LeavesRoomsThatStayTooSmall()
 	{
 		Run("wait 1", "click Online", "wait 1");
-		SetField(Matchmaker.Instance, "minRoomSize", 2); // the inspector's value; no command sets it
+		Matchmaker.Instance.Set("minRoomSize", 2); // the inspector's value; no command sets it
 		var s = Run("wait 5", "show");
 		Assert.Equal(("OnlineSetup", "Room 2"), (Scene(s), Get(s, "room=(Room \\d)")));
 		s = Run("wait 7", "show");
