@@ -17,7 +17,7 @@ using static Build;
 /// </summary>
 public class ExampleHost
 {
-	public const string Usage = "commands: wait S | click NAME | key KEY | drag NAME X | release NAME | slide NAME V | pause | resume | peer join|leave|crash N | peer echo N I | show | quit";
+	public const string Usage = "commands: wait S | click NAME | key KEY | drag NAME X | release NAME | slide NAME V | pause | resume | peer join|leave|crash N | peer echo N I | peer at N X Y | show | quit";
 	const float Frame = 1f / 60;
 
 	/// <summary>What was printed while the Start scene loaded.</summary>
@@ -122,6 +122,7 @@ public class ExampleHost
 				else PhotonPeers.SendRpc(n, GameManager.GetPhotonView(), "OnPlayerCrashed", PhotonPeers.Get(n));
 				break;
 			case "echo": PhotonPeers.SendEvent(n, 69, int.Parse(a[2])); break;
+			case "at": PhotonPeers.Serialize(n, new Vector3(Num(a[2]), Num(a[3]), 0), Quaternion.identity, "Peer " + n); break;
 			default: P(Usage); break;
 		}
 	}
@@ -188,7 +189,9 @@ public class ExampleHost
 			var active = (Effect)Get(p, "activeEffect");
 			var queued = (Effect)Get(p, "queuedEffect");
 			var effect = active != null ? active.name + percent + " active" : queued != null ? queued.name + percent + " queued" : "none";
-			P($"player: {p.name} x={N(pos.x)} y={N(pos.y)} score={p.Score.Total} rank={p.Score.Rank} state={state} effect={effect}");
+			var view = p.GetComponent<PhotonView>();
+			var owner = view.IsMine ? "" : $" [{view.Owner.NickName}] material={((Renderer)Get(p, "bodyRenderer")).material?.name}";
+			P($"player: {p.name}{owner} x={N(pos.x)} y={N(pos.y)} score={p.Score.Total} rank={p.Score.Rank} state={state} effect={effect}");
 		}
 		var cam = Camera.main == null ? 0 : Camera.main.transform.position.x;
 		foreach (var f in All<CameraFollow>()) P($"camera: x={N(cam)} target={(f.target == null ? "none" : f.target.name)}");

@@ -76,6 +76,8 @@ class Scenes
 
 		player = Prefab("Player", Go("Player"));
 		player.tag = "Player";
+		player.layer = 8; // the runners' layer: the collision matrix ignores it against itself
+		Physics2D.IgnoreLayerCollision(8, 8);
 		player.AddComponent<Rigidbody2D>();
 		Box(player, 0.5f, 0.5f, false);
 		player.AddComponent<Animator>();
@@ -259,5 +261,7 @@ class Scenes
 		var gm = Go("GameManager");
 		gm.AddComponent<PhotonView>();
 		gm.AddComponent<GameManager>().Set("countdown", countdown).Set("playerPrefab", player).Set("cameraController", follow);
+		// Each peer's GameManager creates its runner, which arrives here owned by that peer.
+		foreach (int n in PhotonPeers.Joined) PhotonPeers.Instantiate(n, player.name, gm.transform.position, Quaternion.identity);
 	}
 }

@@ -32,6 +32,24 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
+	public void PeerRunner_MovesByItsState_PassedThrough_FollowedAfterCrash_GoneOnLeave()
+	{
+		var peer = @"player: Player\(Clone\) \[Peer 1\] material=OtherPlayer x=(\S+)";
+		var s = Match();
+		Assert.Equal("running", State(s)); // both runners started at the same spot
+		float x0 = F(Get(s, peer));
+		s = Run("peer at 1 5 0", "wait 1", "show");
+		Assert.InRange(F(Get(s, peer)) - x0, 0.95f, 1.01f); // 1 unit a second toward 5
+		Until(x => State(x) == "crashed");
+		Assert.Contains("target=Guest [Player]", Run("wait 1.8", "show"));
+		s = Run("wait 0.3", "show");
+		Assert.Equal(Get(s, peer), Get(s, @"camera: x=(\S+) target=Player\(Clone\)"));
+		s = Run("peer leave 1", "wait 0.1", "show");
+		Assert.DoesNotContain("Peer 1", s);
+		Assert.Contains("target=none", s);
+	}
+
+	[Fact]
 	public void OnlineCountdown_Shows321ThenFinishes_NoError()
 	{
 		Run("wait 1", "click Online", "wait 1", "peer join 1");
@@ -46,7 +64,7 @@ public class RuleTests : GameTest
 
 	float Gravity()
 	{
-		var y = Regex.Matches(Run("show", "wait 0.1", "show", "wait 0.1", "show"), @"player: .* y=(\S+)").Select(m => F(m.Groups[1].Value)).ToArray();
+		var y = Regex.Matches(Run("show", "wait 0.1", "show", "wait 0.1", "show"), @"player: .* \[Player\] .* y=(\S+)").Select(m => F(m.Groups[1].Value)).ToArray();
 		return (y[2] - 2 * y[1] + y[0]) / 0.01f;
 	}
 

@@ -153,7 +153,7 @@ namespace Photon.Pun
 		public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null) =>
 			Spawn(prefabName, position, rotation, null, IsMasterClient);
 
-		static GameObject Spawn(string name, Vector3 position, Quaternion rotation, Player owner, bool allowed)
+		internal static GameObject Spawn(string name, Vector3 position, Quaternion rotation, Player owner, bool allowed)
 		{
 			GameObject prefab = allowed && CurrentRoom != null ? Resources.Load<GameObject>(name) : null;
 			if (prefab == null)

@@ -1,21 +1,33 @@
 // Stand-in for the Photon server's other connected players (not PUN API), for the example's peer commands and show.
 using System.Collections.Generic;
+using System.Linq;
 using Photon.Realtime;
+using UnityEngine;
 
 namespace Photon.Pun
 {
 	public static class PhotonPeers
 	{
 		static readonly Dictionary<int, Player> peers = new Dictionary<int, Player>();
+		static readonly List<PhotonView> views = new List<PhotonView>();
 
 		// A line per event or RPC the peers got.
 		public static List<string> Received { get; } = new List<string>();
 		internal static int Count => peers.Count;
-		internal static void Clear() { peers.Clear(); Received.Clear(); }
+		internal static void Clear() { peers.Clear(); views.Clear(); Received.Clear(); }
 
 		public static Player Get(int n) => peers.TryGetValue(n, out Player p) ? p : null;
 
 		static bool InRoom(int n) => Get(n) != null && Get(n).Room == PhotonNetwork.CurrentRoom;
+
+		// The peers in this client's room.
+		public static int[] Joined => peers.Keys.Where(InRoom).ToArray();
+
+		static PhotonView[] Owned(Player p)
+		{
+			views.RemoveAll(v => v == null);
+			return views.Where(v => v.Owner == p).ToArray();
+		}
 
 		// Peer n joins the current room (moving from any other); false when no room, closed, full or already in it.
 		public static bool Join(int n)
@@ -35,7 +47,35 @@ namespace Photon.Pun
 			bool here = InRoom(n);
 			peers.Remove(n);
 			p.Room.Remove(p);
-			if (here) PhotonNetwork.Later(() => PhotonNetwork.Call<MonoBehaviourPunCallbacks>(c => c.OnPlayerLeftRoom(p)));
+			if (here) PhotonNetwork.Later(() =>
+			{
+				foreach (PhotonView v in Owned(p)) UnityEngine.Object.Destroy(v.gameObject);
+				PhotonNetwork.Call<MonoBehaviourPunCallbacks>(c => c.OnPlayerLeftRoom(p));
+			});
+		}
+
+		// Peer n's PhotonNetwork.Instantiate as it arrives here: the views are owned by peer n.
+		public static GameObject Instantiate(int n, string prefabName, Vector3 position, Quaternion rotation)
+		{
+			GameObject go = PhotonNetwork.Spawn(prefabName, position, rotation, Get(n), InRoom(n));
+			if (go != null) views.AddRange(go.GetComponentsInChildren<PhotonView>(true));
+			return go;
+		}
+
+		// Peer n's serialized data, in order, read by the IPunObservable components of each view it owns.
+		public static void Serialize(int n, params object[] values)
+		{
+			Player p = Get(n);
+			if (InRoom(n)) PhotonNetwork.Later(() =>
+			{
+				foreach (PhotonView v in Owned(p))
+				{
+					var stream = new PhotonStream();
+					foreach (object x in values) stream.SendNext(x);
+					var info = new PhotonMessageInfo { timestamp = PhotonNetwork.Time };
+					foreach (IPunObservable o in v.gameObject.GetComponents<IPunObservable>()) o.OnPhotonSerializeView(stream, info);
+				}
+			});
 		}
 
 		public static void SendRpc(int n, PhotonView view, string method, params object[] args)

@@ -80,7 +80,7 @@ namespace Photon.Pun
 		void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info);
 	}
 
-	// Nothing remote is serialized to here.
+	// Read by the views that a peer owns (PhotonPeers.Serialize).
 	public class PhotonStream
 	{
 		readonly Queue<object> data = new Queue<object>();

@@ -150,7 +150,7 @@ public static class EngineHost
 		foreach (var g in objects) MarkDestroyed(g);
 		foreach (var o in others) o.destroyed = true;
 		objects.Clear(); behaviours.Clear(); others.Clear(); pendingDestroy.Clear(); coroutines.Clear(); timers.Clear();
-		keys.Clear(); nextKeys.Clear(); scenes.Clear(); prefabs.Clear(); touching.Clear(); pendingOps.Clear();
+		keys.Clear(); nextKeys.Clear(); scenes.Clear(); prefabs.Clear(); touching.Clear(); pendingOps.Clear(); Physics2D.ignored.Clear();
 		pendingScene = null; activeScene = ""; QuitRequested = false;
 		now = fixedTime = frame = 0;
 		Time.time = Time.deltaTime = 0;
@@ -276,7 +276,7 @@ public static class EngineHost
 		}
 	}
 
-	// 2D physics after a fixed step: axis-aligned boxes; an enter message to both objects once per contact.
+	// 2D physics after a fixed step: axis-aligned boxes on layers that collide; an enter message to both objects once per contact.
 	static void Physics()
 	{
 		var cols = new List<Collider2D>();
@@ -293,7 +293,7 @@ public static class EngineHost
 				foreach (var b in cols)
 				{
 					long key = Math.Min(a.id, b.id) * (1L << 32) + Math.Max(a.id, b.id);
-					if (a.gameObject != b.gameObject && a.Overlaps(b) && overlapping.Add(key) && !touching.Contains(key)) enter.Add((a, b));
+					if (a.gameObject != b.gameObject && !Physics2D.Ignores(a.gameObject, b.gameObject) && a.Overlaps(b) && overlapping.Add(key) && !touching.Contains(key)) enter.Add((a, b));
 				}
 		touching = overlapping;
 		foreach (var (a, b) in enter)

@@ -10,6 +10,7 @@ public sealed class GameObject : Object
 	internal readonly bool isAsset = EngineHost.assetDepth > 0;
 	internal bool keep, activeSelfRaw = true;
 	public string tag = "Untagged";
+	public int layer;
 	public Transform transform { get; }
 
 	public GameObject(string name = "New Game Object", params Type[] components)

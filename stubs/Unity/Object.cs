@@ -70,7 +70,7 @@ public class Object
 
 	static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
 	{
-		var g = new GameObject(src.name) { tag = src.tag, activeSelfRaw = src.activeSelf };
+		var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, activeSelfRaw = src.activeSelf };
 		map[src] = g;
 		foreach (var c in src.components)
 			map[c] = c is Transform ? g.transform : g.Attach((Component)Activator.CreateInstance(c.GetType(), true));

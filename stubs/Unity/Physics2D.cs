@@ -1,7 +1,20 @@
-// Stand-in for Unity's Rigidbody2D, Collider2D, BoxCollider2D, Collision2D (axis-aligned boxes).
+// Stand-in for Unity's Physics2D (layer collision matrix), Rigidbody2D, Collider2D, BoxCollider2D, Collision2D (axis-aligned boxes).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine;
+
+public static class Physics2D
+{
+	internal static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+	static (int, int) Pair(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
+	public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+	{
+		if (ignore) ignored.Add(Pair(layer1, layer2));
+		else ignored.Remove(Pair(layer1, layer2));
+	}
+	internal static bool Ignores(GameObject a, GameObject b) => ignored.Contains(Pair(a.layer, b.layer));
+}
 
 public class Rigidbody2D : Component
 {
