@@ -9,12 +9,11 @@ namespace Photon.Pun
 	public static class PhotonPeers
 	{
 		static readonly Dictionary<int, Player> peers = new Dictionary<int, Player>();
-		static readonly List<PhotonView> views = new List<PhotonView>();
 
 		// A line per event or RPC the peers got.
 		public static List<string> Received { get; } = new List<string>();
 		internal static int Count => peers.Count;
-		internal static void Clear() { peers.Clear(); views.Clear(); Received.Clear(); }
+		internal static void Clear() { peers.Clear(); Received.Clear(); }
 
 		public static Player Get(int n) => peers.TryGetValue(n, out Player p) ? p : null;
 
@@ -23,11 +22,8 @@ namespace Photon.Pun
 		// The peers in this client's room.
 		public static int[] Joined => peers.Keys.Where(InRoom).ToArray();
 
-		static PhotonView[] Owned(Player p)
-		{
-			views.RemoveAll(v => v == null);
-			return views.Where(v => v.Owner == p).ToArray();
-		}
+		static PhotonView[] Owned(Player p) =>
+			EngineHost.objects.Where(g => g.InScene).SelectMany(g => g.GetComponents<PhotonView>()).Where(v => v.Owner == p).ToArray();
 
 		// Peer n joins the current room (moving from any other); false when no room, closed, full or already in it.
 		public static bool Join(int n)
@@ -55,12 +51,8 @@ namespace Photon.Pun
 		}
 
 		// Peer n's PhotonNetwork.Instantiate as it arrives here: the views are owned by peer n.
-		public static GameObject Instantiate(int n, string prefabName, Vector3 position, Quaternion rotation)
-		{
-			GameObject go = PhotonNetwork.Spawn(prefabName, position, rotation, Get(n), InRoom(n));
-			if (go != null) views.AddRange(go.GetComponentsInChildren<PhotonView>(true));
-			return go;
-		}
+		public static GameObject Instantiate(int n, string prefabName, Vector3 position, Quaternion rotation) =>
+			PhotonNetwork.Spawn(prefabName, position, rotation, Get(n), InRoom(n));
 
 		// Peer n's serialized data, in order, read by the IPunObservable components of each view it owns.
 		public static void Serialize(int n, params object[] values)

@@ -293,7 +293,7 @@ public static class EngineHost
 				foreach (var b in cols)
 				{
 					long key = Math.Min(a.id, b.id) * (1L << 32) + Math.Max(a.id, b.id);
-					if (a.gameObject != b.gameObject && !Physics2D.Ignores(a.gameObject, b.gameObject) && a.Overlaps(b) && overlapping.Add(key) && !touching.Contains(key)) enter.Add((a, b));
+					if (a.gameObject != b.gameObject && a.Overlaps(b) && !Physics2D.Ignores(a.gameObject, b.gameObject) && overlapping.Add(key) && !touching.Contains(key)) enter.Add((a, b));
 				}
 		touching = overlapping;
 		foreach (var (a, b) in enter)
