@@ -87,6 +87,7 @@ public class EchoPickup : MonoBehaviourPunCallbacks, IPunObservable
         var effect = this.effect;
         this.effect = null;
         spriteRenderer.enabled = false;
+        isRespawning = true;
 
         player.SendEcho(effect);
 

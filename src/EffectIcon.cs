@@ -27,7 +27,7 @@ public class EffectIcon : MonoBehaviour
         this.effect = effect;
         if (background != null) {
             background.enabled = effect != null;
-            background.sprite = icon.sprite;
+            background.sprite = effect == null ? null : effect.UiIcon;
         }
 
         if (icon != null) {

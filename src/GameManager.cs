@@ -208,7 +208,8 @@ public class GameManager : MonoBehaviourPunCallbacks
 
 	private void OnDestroy()
 	{
-		Instance = null;
+		if (Instance == this)
+			Instance = null;
 	}
 	#endregion
 

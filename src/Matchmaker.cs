@@ -72,7 +72,8 @@ public class Matchmaker : MonoBehaviourPunCallbacks
 
 	private void OnDestroy()
 	{
-		Instance = null;
+		if (Instance == this)
+			Instance = null;
 	}
 
 	private void Start()

@@ -27,7 +27,7 @@ public class RankDisplay : MonoBehaviour
         gameObject.SetActive(maxRank > 1);
 
         if (maxRank > 1) {
-            if (rank == this.rank) {
+            if (rank != this.rank) {
                 animator.SetTrigger("Pulse");
             }
 

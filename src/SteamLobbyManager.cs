@@ -135,6 +135,8 @@ public class SteamLobbyManager : MonoBehaviourPunCallbacks
 			print("PUN: Disconnected (" + cause + ")");
 			DisconnectedFromPUN();
 
+			if (connectionAttemptCoroutine != null)
+				StopCoroutine(connectionAttemptCoroutine);
 			connectionAttemptCoroutine = StartCoroutine(AttemptConnection());
 		}
 		else

@@ -28,4 +28,8 @@ public class WhiteNoiseScramble : MonoBehaviour
         whiteNoiseMaterial.SetFloat("_Factor2", _factor2 += 1);
         whiteNoiseMaterial.SetFloat("_Factor3", _factor3 += 1);
     }
+    public void OnDestroy()
+    {
+        Destroy(whiteNoiseMaterial);
+    }
 }

@@ -20,6 +20,7 @@ public class MonoBehaviour : Behaviour
 		EngineHost.Advance(c);
 		return c;
 	}
+	public void StopCoroutine(Coroutine routine) => routine.done = true;
 	public void StopAllCoroutines() { foreach (var c in EngineHost.coroutines) if (c.owner == this) c.done = true; }
 	public void InvokeRepeating(string methodName, float time, float repeatRate)
 		=> EngineHost.timers.Add(new EngineHost.Timer { owner = this, method = methodName, at = EngineHost.now + time, rate = repeatRate });
