@@ -5,11 +5,11 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test for each of the twelve jobs of PLAN.md, played through the example.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each thing a player does, played through the example.</summary>
+public class PlayTests : GameTest
 {
 	[Fact]
-	public void J01_Start_MainMenuVersionConnectionAndPlayerCount()
+	public void Start_MainMenuVersionConnectionAndPlayerCount()
 	{
 		var s = Host.StartOutput + Show();
 		Assert.Equal(("Start", "MainMenu"), (Scene(s), Top(s)));
@@ -24,7 +24,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J02_SoloRun_CountdownJumpScoreCrashAndGameOver()
+	public void SoloRun_CountdownJumpScoreCrashAndGameOver()
 	{
 		var s = Run("wait 1", "click Solo", "wait 0.5", "show");
 		Assert.Equal(("Game", "waiting", null), (Scene(s), State(s), Top(s)));
@@ -58,7 +58,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J03_GameOverMenu_BackIgnoredLeaveAsksFirst()
+	public void GameOverMenu_BackIgnoredLeaveAsksFirst()
 	{
 		Solo();
 		Assert.Equal("GameOverMenu", Top(Until(x => Top(x) != null, 15)));
@@ -72,7 +72,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J04_OnlineMatchmaking_LogRoomBackAndStart()
+	public void OnlineMatchmaking_LogRoomBackAndStart()
 	{
 		var s = Run("click Online", "show");
 		Assert.Contains("text: No connection", s);
@@ -92,7 +92,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J05_Multiplayer_CountdownPickupsEchoRankAndVictory()
+	public void Multiplayer_CountdownPickupsEchoRankAndVictory()
 	{
 		var s = Run("wait 1", "click Online", "wait 1", "peer join 1") + Until(x => Scene(x) == "Game");
 		s += Run("wait 9.4", "show");
@@ -120,7 +120,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J06_Options_VolumesControlsAndJumpKey()
+	public void Options_VolumesControlsAndJumpKey()
 	{
 		var s = Run("wait 1", "click Options", "show");
 		Assert.Equal("OptionsMenu", Top(s));
@@ -141,7 +141,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J07_Menus_TopOnlySelectionColourAndSounds()
+	public void Menus_TopOnlySelectionColourAndSounds()
 	{
 		var s = Run("click Options", "show");
 		Assert.Contains("played=ButtonHover,ButtonHover,ButtonPress", s);
@@ -156,7 +156,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J08_Settings_PersistUnderTheirNamesAcrossRestarts()
+	public void Settings_PersistUnderTheirNamesAcrossRestarts()
 	{
 		Run("click Options", "slide Master 0.25", "slide Music 0.4", "click Jump key", "key K");
 		var prefs = File.ReadAllText(Prefs);
@@ -172,7 +172,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J09_PhonePause_CrashesOnlyARunningPlayer()
+	public void PhonePause_CrashesOnlyARunningPlayer()
 	{
 		var s = Run("wait 1", "click Solo", "wait 1", "pause", "resume", "show");
 		Assert.Equal("waiting", State(s));
@@ -184,7 +184,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J10_Quit_ButtonOrBackOnMainMenu()
+	public void Quit_ButtonOrBackOnMainMenu()
 	{
 		Assert.False(Host.Ended);
 		Run("click Quit");
@@ -196,7 +196,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J11_SceneParts_BackgroundTransitionCameraAndEntityManager()
+	public void SceneParts_BackgroundTransitionCameraAndEntityManager()
 	{
 		var background = Find("Background");
 		var spin = Find("Spinner").transform.localRotation;
@@ -220,7 +220,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J12_Joystick_DragSetsHorizontalAndSpeed()
+	public void Joystick_DragSetsHorizontalAndSpeed()
 	{
 		Solo();
 		var s = Run("drag Joystick 1", "show");
