@@ -196,7 +196,7 @@ public class GameManager : MonoBehaviourPunCallbacks
 	[PunRPC]
 	private void FinishMatchCountdown(int remotePing)
 	{
-		countdown.UpdateTime(Mathf.CeilToInt(0f));
+		countdown.UpdateTime(0);
 		countdown.FinishTimer();
 		Player.LocalInstance.Unpause(remotePing);
 	}

@@ -345,7 +345,7 @@ public class Matchmaker : MonoBehaviourPunCallbacks
 	private void OnCountdownTimeChanged(int countdownTime)
 	{
 		Debug.Log("Starting match in " + countdownTime);
-		CountdownTimeChanged.Invoke((float)countdownTime);
+		CountdownTimeChanged.Invoke(countdownTime);
 	}
 
 	[PunRPC]

@@ -28,7 +28,7 @@ public class PlayerScore
                 UpdatePhotonProperties();
         } }
 
-    public int Total { get => Mathf.CeilToInt(0f + (Distance * distanceToScore) + (ObstaclesCleared * obstaclesToScore)); }
+    public int Total { get => Mathf.CeilToInt((Distance * distanceToScore) + (ObstaclesCleared * obstaclesToScore)); }
     
     public int Rank { get => _rank;
         set {

@@ -20,8 +20,7 @@ public class ResolutionSetting : Setting<int>
     public Resolution CurrentResolution
     {
         get {
-            var value = GetSavedSetting();
-            return Screen.resolutions[value];
+            return Screen.resolutions[GetSavedSetting()];
         }
     }
 
