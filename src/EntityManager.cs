@@ -107,17 +107,17 @@ public class EntityManager : MonoBehaviourPunCallbacks
 	{
 		if (!IsMasterClient) return;
 		Vector3 spawnPos = new Vector3(spawnedObstacleCount * obstacleDistance + obstacleDistance * 0.5f, obstacleYPositions.GetRandom(), 0f);
-		GameObject obstacleObject;
+		GameObject pickupObject;
 		if (Game.IsMultiplayer)
 		{
-			obstacleObject = PhotonNetwork.InstantiateSceneObject(echoPickupPrefab.name, spawnPos, Quaternion.identity);
+			pickupObject = PhotonNetwork.InstantiateSceneObject(echoPickupPrefab.name, spawnPos, Quaternion.identity);
 		}
 		else
 		{
-			obstacleObject = Instantiate(echoPickupPrefab);
+			pickupObject = Instantiate(echoPickupPrefab);
 		}
-		obstacleObject.transform.position = spawnPos;
-		obstacleObject.transform.SetParent(echoContainer);
+		pickupObject.transform.position = spawnPos;
+		pickupObject.transform.SetParent(echoContainer);
 	}
 	#endregion
 }

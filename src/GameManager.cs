@@ -98,20 +98,20 @@ public class GameManager : MonoBehaviourPunCallbacks
 		{
 			if (Player.LocalInstance == null)
 			{
-				GameObject oPlayerObject;
+				GameObject playerObject;
 				if (Game.IsMultiplayer)
 				{
-					oPlayerObject = PhotonNetwork.Instantiate(playerPrefab.name, transform.position, Quaternion.identity);
+					playerObject = PhotonNetwork.Instantiate(playerPrefab.name, transform.position, Quaternion.identity);
 				}
 				else
 				{
-					oPlayerObject = Instantiate(playerPrefab);
+					playerObject = Instantiate(playerPrefab);
 				}
 
 				// Setup player object
-				oPlayerObject.transform.SetParent(transform);
-				cameraController.target = oPlayerObject.transform;
-				Player player = oPlayerObject.GetComponent<Player>();
+				playerObject.transform.SetParent(transform);
+				cameraController.target = playerObject.transform;
+				Player player = playerObject.GetComponent<Player>();
 				player.Crashed += NotifyPlayerCrashed;
 
 				// Create player events

@@ -10,16 +10,16 @@ public class MasterInstantiator : MonoBehaviour
 
     private void Awake()
     {
-        GameObject gameObject = null;
+        GameObject instance = null;
 
 	    if (PhotonNetwork.IsMasterClient) {
-            gameObject = PhotonNetwork.InstantiateSceneObject(prefab.name, Vector3.zero, Quaternion.identity, 0, null);
+            instance = PhotonNetwork.InstantiateSceneObject(prefab.name, Vector3.zero, Quaternion.identity, 0, null);
         } else if(!Game.IsMultiplayer) {
-            gameObject = Instantiate(prefab);
+            instance = Instantiate(prefab);
         }
 
-        if (gameObject != null)
-            gameObject.name = prefab.name;
+        if (instance != null)
+            instance.name = prefab.name;
 
         Destroy(this.gameObject);
     }

@@ -22,17 +22,17 @@ public class Obstacle : MonoBehaviour
     private GameObject InstantiateObstacle(GameObject[] prefabs)
     {
         var prefab = prefabs[Random.Range(0, prefabs.Length)];
-        GameObject gameObject;
+        GameObject obstacleObject;
 
         if (Game.IsMultiplayer) {
-            gameObject = PhotonNetwork.InstantiateSceneObject("Obstacles/" + prefab.name, new Vector3(100, 100, 100), prefab.transform.rotation, 0, null);
+            obstacleObject = PhotonNetwork.InstantiateSceneObject("Obstacles/" + prefab.name, new Vector3(100, 100, 100), prefab.transform.rotation, 0, null);
         } else {
-            gameObject = Instantiate(prefab);
+            obstacleObject = Instantiate(prefab);
         }
 
-        gameObject.transform.position = prefab.transform.position;
+        obstacleObject.transform.position = prefab.transform.position;
 
-        return gameObject;
+        return obstacleObject;
     }
 
     void Start()
