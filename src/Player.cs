@@ -368,7 +368,7 @@ public class Player : MonoBehaviour, IOnEventCallback, IPunObservable
 			// Rotate
 			if (activeEffect != null && activeEffect.Type == Effect.Types.Dizzy)
 			{
-				transform.Rotate(new Vector3(0, 0, 1), ((DizzyEffect)activeEffect).RotationSpeed * Time.fixedDeltaTime);
+				transform.Rotate(Vector3.forward, ((DizzyEffect)activeEffect).RotationSpeed * Time.fixedDeltaTime);
 			}
 			else
 			{

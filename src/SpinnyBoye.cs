@@ -3,7 +3,7 @@ using UnityEngine;
 public class SpinnyBoye : MonoBehaviour
 {
     [SerializeField]
-    Vector3 rotationDirection = new Vector3(0,1,0);
+    Vector3 rotationDirection = Vector3.up;
 
     [SerializeField]
     float spinSpeed;
