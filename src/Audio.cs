@@ -23,7 +23,7 @@ public class Audio : SerializedMonoBehaviour
 	public static void PlayMusic(MusicTrack musicTrack)
 	{
 		if (instance == null) return;
-		instance.PlaySoundDirect(musicTrack);
+		instance.PlayMusicDirect(musicTrack);
 	}
 
 	public static void PlaySound(SoundEffect soundEffect)
@@ -60,7 +60,7 @@ public class Audio : SerializedMonoBehaviour
 		soundSource.volume = masterVolume.Value * soundVolume.Value;
 	}
 
-	public void PlaySoundDirect(MusicTrack musicTrack)
+	public void PlayMusicDirect(MusicTrack musicTrack)
 	{
 		musicSource.Stop();
 		musicSource.clip = instance.musicTracks[musicTrack];
